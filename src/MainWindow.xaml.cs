@@ -17,7 +17,6 @@ using JTool;
 using JTool.Helpers;
 using JTool.Media;
 using JTool.Media.Lyrics;
-using JTool.Native.DataStructures.Win32;
 
 using RalnoBex.Notifiers;
 using RalnoBex.Playlists;
@@ -1067,7 +1066,7 @@ namespace RalnoBex
                 var files = (string[])e.Data.GetData(DataFormats.FileDrop);
                 // External files are filtered by the media type setting; GetDropIndex may return
                 // -1 when the drop is off any row.
-                PLM.Insert(GetDropIndex(e), files.FilterSupportedFiles(settingPanel.Setting.Playback.MediaTypeFilter));
+                PLM.Insert(GetDropIndex(e), Utility.FilterSupportedFiles(files, settingPanel.Setting.Playback.MediaTypeFilter));
                 playlist.Items.Refresh();
             }
             else if (e.Data.GetData(typeof(PlaylistItem)) is PlaylistItem currentItem)

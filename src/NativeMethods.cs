@@ -53,7 +53,7 @@ namespace RalnoBex
             var data = new CopyData()
             {
                 DataPointer = Marshal.StringToHGlobalUni(path),
-                Length = path.Length * 2 + 1
+                Length = (path.Length + 1) * 2
             };
 
             SendMessage(window, WM_COPYDATA, IntPtr.Zero, ref data);

@@ -53,6 +53,16 @@ namespace RalnoBex
                                            "|XML Shareable Playlist|*.xspf" +
                                            "|General Playlist|*.txt";
 
+        private const string LOG_FILE = "RalnoBex3.log";
+
+        /// <summary>
+        /// The console output that was in use before the log file replaced it; null while the log
+        /// is off.
+        /// </summary>
+        private static TextWriter _consoleOut;
+
+        private static StreamWriter _logWriter;
+
         /// <summary>
         /// Returns the chosen path, or null when the user cancels; a given file name preselects the
         /// entry.
@@ -294,6 +304,45 @@ namespace RalnoBex
                 accessor.Write(0L, (long)handle);
 
             return mmf;
+        }
+
+        /// <summary>
+        /// Sends Console output to LOG_FILE in the working folder (the program folder), appending
+        /// and flushing every line, or back to the console output it replaced. Calling it again
+        /// with the state already in force does nothing; if the file cannot be opened the output
+        /// stays on the console.
+        /// </summary>
+        public static void SwitchConsoleToLog(bool enable)
+        {
+            if (enable)
+            {
+                if (_logWriter != null)
+                    return;
+
+                try
+                {
+                    _logWriter = new StreamWriter(LOG_FILE, true, Encoding.UTF8) { AutoFlush = true };
+                }
+                catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
+                {
+                    Console.WriteLine(e.Message);
+                    return;
+                }
+
+                _consoleOut = Console.Out;
+                Console.SetOut(_logWriter);
+            }
+            else
+            {
+                if (_logWriter == null)
+                    return;
+
+                Console.SetOut(_consoleOut);
+                _consoleOut = null;
+
+                _logWriter.Dispose();
+                _logWriter = null;
+            }
         }
     }
 }

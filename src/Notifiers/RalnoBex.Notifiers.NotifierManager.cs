@@ -6,6 +6,7 @@ using System.Windows;
 using ToastNotifications;
 using ToastNotifications.Core;
 using ToastNotifications.Lifetime;
+using ToastNotifications.Messages;
 using ToastNotifications.Position;
 
 namespace RalnoBex.Notifiers
@@ -56,7 +57,7 @@ namespace RalnoBex.Notifiers
                     case NotifierScreenMode.LyricWindow:
                         // Assumes the main window is a MainWindow with a lyric window.
                         cfg.PositionProvider = new WindowScreenPositionProvider
-                            ((Application.Current.MainWindow as MainWindow).LyricWindow, 
+                            ((Application.Current.MainWindow as UIs.MainWindow).LyricWindow, 
                             s.DisplayCorner, MARGIN, MARGIN);
                         break;
                     case NotifierScreenMode.Cursor:

@@ -158,6 +158,10 @@ namespace RalnoBex.Playlists
             // Return false if paths is empty.
             if (paths == null || paths.Length == 0) { return false; }
 
+            // The playing item is looked up again after the insert, so new items never shift it.
+            var list = Random == RandomMode.Shuffle ? _shuffle : _playlist;
+            var playing = this.PlaybackIndex >= 0 && this.PlaybackIndex < list.Count ? list[this.PlaybackIndex] : null;
+
             // Create playlist array while add item.
             var items = new PlaylistItem[paths.Length];
             for (var i = 0; i < paths.Length; i++)
@@ -178,6 +182,8 @@ namespace RalnoBex.Playlists
             // New items are also placed at random positions in the shuffled list, so both lists
             // keep the same items.
             AddMediaToShuffledList(items);
+
+            if (playing != null) { this.PlaybackIndex = list.IndexOf(playing); }
 
             IsModified = true;
 
@@ -289,6 +295,7 @@ namespace RalnoBex.Playlists
                 if (p != null)
                 {
                     this.IsModified = false;
+                    this.PlaybackIndex = -1;
                     _playlist.Clear();
                     foreach(string item in p)
                         { _playlist.Add(new PlaylistItem(item)); }

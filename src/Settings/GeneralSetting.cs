@@ -32,11 +32,12 @@ namespace RalnoBex.Settings
 
         /// <summary>
         /// Every key read here must exist in saved data, otherwise SerializationException is
-        /// thrown; Icon is not read, so it always reverts to "Dingbat".
+        /// thrown.
         /// </summary>
         public GeneralSetting(SerializationInfo info, StreamingContext context)
         {
             Language = info.GetString(nameof(Language));
+            Icon = info.GetString(nameof(Icon));
             Portable = info.GetBoolean(nameof(Portable));
             Topmost = info.GetBoolean(nameof(Topmost));
             RememberWindowSize = info.GetBoolean(nameof(RememberWindowSize));
@@ -50,11 +51,12 @@ namespace RalnoBex.Settings
         }
 
         /// <summary>
-        /// Keys written here must stay in step with the constructor above; Icon is not written.
+        /// Keys written here must stay in step with the constructor above.
         /// </summary>
         public void GetObjectData(SerializationInfo info, StreamingContext context)
         {
             info.AddValue(nameof(Language), Language);
+            info.AddValue(nameof(Icon), Icon);
             info.AddValue(nameof(Portable), Portable);
             info.AddValue(nameof(Topmost), Topmost);
             info.AddValue(nameof(RememberWindowSize), RememberWindowSize);

@@ -29,11 +29,15 @@ namespace RalnoBex.Settings
         public string StrokeColor { get; set; } = "Black";
         public double StrokeThickness { get; set; } = 4.0;
         public double Opacity { get; set; } = 1.0;
-        /// <summary>
-        /// Not serialized, like RubyOffset, SubRubyOffset, FontWeight and Opacity, so these reset
-        /// to their defaults on each load.
-        /// </summary>
         public double SubLyricRatio { get; set; } = 0.5;
+        /// <summary>
+        /// The older windows' on/off switch over LyricMode; turning it on keeps an enabled mode.
+        /// </summary>
+        public bool LoadLyric
+        {
+            get => LyricMode != LyricMode.Disabled;
+            set => LyricMode = value ? (LoadLyric ? LyricMode : LyricMode.Standard) : LyricMode.Disabled;
+        }
 
         public LyricSetting()
         {
@@ -51,8 +55,11 @@ namespace RalnoBex.Settings
             WindowSize = (Size)info.GetValue(nameof(WindowSize), typeof(Size));
             WindowPosition = (Point)info.GetValue(nameof(WindowPosition), typeof(Point));
             Offset = info.GetDouble(nameof(Offset));
+            RubyOffset = info.GetDouble(nameof(RubyOffset));
+            SubRubyOffset = info.GetDouble(nameof(SubRubyOffset));
             Font = info.GetString(nameof(Font));
             FontStyle = (FontStyle)info.GetValue(nameof(FontStyle), typeof(FontStyle));
+            FontWeight = (FontWeight)info.GetValue(nameof(FontWeight), typeof(FontWeight));
             FontStretch = (FontStretch)info.GetValue(nameof(FontStretch), typeof(FontStretch));
             FontSize = info.GetDouble(nameof(FontSize));
             FontColor = info.GetString(nameof(FontColor));
@@ -60,6 +67,8 @@ namespace RalnoBex.Settings
             RubyColor = info.GetString(nameof(RubyColor));
             StrokeColor = info.GetString(nameof(StrokeColor));
             StrokeThickness = info.GetDouble(nameof(StrokeThickness));
+            Opacity = info.GetDouble(nameof(Opacity));
+            SubLyricRatio = info.GetDouble(nameof(SubLyricRatio));
         }
 
         public void GetObjectData(SerializationInfo info, StreamingContext context)
@@ -69,8 +78,11 @@ namespace RalnoBex.Settings
             info.AddValue(nameof(WindowSize), WindowSize);
             info.AddValue(nameof(WindowPosition), WindowPosition);
             info.AddValue(nameof(Offset), Offset);
+            info.AddValue(nameof(RubyOffset), RubyOffset);
+            info.AddValue(nameof(SubRubyOffset), SubRubyOffset);
             info.AddValue(nameof(Font), Font);
             info.AddValue(nameof(FontStyle), FontStyle);
+            info.AddValue(nameof(FontWeight), FontWeight);
             info.AddValue(nameof(FontStretch), FontStretch);
             info.AddValue(nameof(FontSize), FontSize);
             info.AddValue(nameof(FontColor), FontColor);
@@ -78,6 +90,8 @@ namespace RalnoBex.Settings
             info.AddValue(nameof(RubyColor), RubyColor);
             info.AddValue(nameof(StrokeColor), StrokeColor);
             info.AddValue(nameof(StrokeThickness), StrokeThickness);
+            info.AddValue(nameof(Opacity), Opacity);
+            info.AddValue(nameof(SubLyricRatio), SubLyricRatio);
         }
     }
 }

@@ -33,13 +33,11 @@ namespace RalnoBex.Settings
             // Used for constructing instances.
         }
 
-        /// <summary>
-        /// Volume and IgnoreBadMedia are neither read nor written, so they reset to 0.5 and true on
-        /// each load.
-        /// </summary>
         public PlaybackSetting(SerializationInfo info, StreamingContext context)
         {
             PlaybackSpeed = info.GetDouble(nameof(PlaybackSpeed));
+            Volume = info.GetDouble(nameof(Volume));
+            IgnoreBadMedia = info.GetBoolean(nameof(IgnoreBadMedia));
             RememberUnsavedList = info.GetBoolean(nameof(RememberUnsavedList));
             UnsavedList = (string[])info.GetValue(nameof(UnsavedList), typeof(string[]));
             RememberPlaylist = info.GetBoolean(nameof(RememberPlaylist));
@@ -59,6 +57,8 @@ namespace RalnoBex.Settings
         public void GetObjectData(SerializationInfo info, StreamingContext context)
         {
             info.AddValue(nameof(PlaybackSpeed), PlaybackSpeed);
+            info.AddValue(nameof(Volume), Volume);
+            info.AddValue(nameof(IgnoreBadMedia), IgnoreBadMedia);
             info.AddValue(nameof(RememberUnsavedList), RememberUnsavedList);
             info.AddValue(nameof(UnsavedList), UnsavedList);
             info.AddValue(nameof(RememberPlaylist), RememberPlaylist);

@@ -150,6 +150,7 @@ namespace RalnoBex.Settings
         {
             Type = (StyleType)info.GetValue(nameof(Type), typeof(StyleType));
             ThemeName = info.GetString(nameof(ThemeName));
+            LuminanceMode = (LuminanceMode)info.GetValue(nameof(LuminanceMode), typeof(LuminanceMode));
             UseBlackAndWhiteTextOnly = info.GetBoolean(nameof(UseBlackAndWhiteTextOnly));
 
             PrimaryColor = info.GetString(nameof(PrimaryColor));
@@ -179,8 +180,6 @@ namespace RalnoBex.Settings
             MiddleDecorativeColor = info.GetString(nameof(MiddleDecorativeColor));
             BrightDecorativeColor = info.GetString(nameof(BrightDecorativeColor));
 
-            // LuminanceMode is neither read here nor written in GetObjectData, so it returns to
-            // its default after a load.
             LowBrightness = info.GetDouble(nameof(LowBrightness));
             MiddleBrightness = info.GetDouble(nameof(MiddleBrightness));
             HighBrightness = info.GetDouble(nameof(HighBrightness));
@@ -203,6 +202,7 @@ namespace RalnoBex.Settings
         {
             info.AddValue(nameof(Type), Type);
             info.AddValue(nameof(ThemeName), ThemeName);
+            info.AddValue(nameof(LuminanceMode), LuminanceMode);
             info.AddValue(nameof(UseBlackAndWhiteTextOnly), UseBlackAndWhiteTextOnly);
 
             info.AddValue(nameof(PrimaryColor), PrimaryColor);

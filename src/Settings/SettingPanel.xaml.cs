@@ -1,5 +1,6 @@
 using Hardcodet.Wpf.TaskbarNotification;
 using RalnoBex.Notifiers;
+using RalnoBex.Styles;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -138,6 +139,9 @@ namespace RalnoBex.Settings
                 // Everything below depends on Setting being non-null.
                 Setting = new Setting();
             }
+
+            // ログ出力を適用
+            ApplyOutputLog(Setting.General.OutputLog);
 
             // スタイル管理クラスを新規作成
             StyleManager = new StyleManager(Setting.Style);
@@ -581,6 +585,7 @@ namespace RalnoBex.Settings
         private void DebugLog_Click(object sender, RoutedEventArgs e)
         {
             SetOutputLogSetting();
+            ApplyOutputLog(Setting.General.OutputLog);
         }
         /// <summary>
         /// ログ出力を変更した際の設定値
@@ -603,6 +608,8 @@ namespace RalnoBex.Settings
         /// </summary>
         private void ApplyOutputLog(bool enable)
         {
+            // 出力する：プログラムのフォルダのログファイル、出力しない：コンソール
+            Utility.SwitchConsoleToLog(enable);
         }
 
         #endregion

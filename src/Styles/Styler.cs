@@ -201,6 +201,11 @@ namespace RalnoBex.Styles {
                     }
             }
 
+            // テーマ以外のスタイルでは白黒テキストを適用する
+            if (SETTING.Type != StyleType.Theme && SETTING.UseBlackAndWhiteTextOnly) {
+                ApplyBlackAndWhiteText();
+            }
+
         }
         #endregion
 
@@ -261,7 +266,7 @@ namespace RalnoBex.Styles {
             var appRes = System.Windows.Application.Current.Resources;
 
             // 結果を結合する
-            var brushList = CalculateMonochromeColorList();
+            var brushList = CalculateMonochromeColorList(ConvertColor(SETTING.PrimaryColor), "1");
 
             // ウィンドウ
             appRes["BackgroundBrush"] = brushList[ "1b" ];
@@ -300,21 +305,220 @@ namespace RalnoBex.Styles {
             appRes["SettingContentDisableBrush"] = brushList[ "1d" ];
 
             // Buttons and list rows share one hover brush, so changing "mask" affects both.
-            appRes["ButtonHoverBrush"] = brushList[ "mask" ];
-            appRes["ListHoverBrush"] = brushList[ "mask" ];
+            appRes["ButtonHoverBrush"] = brushList[ "1mask" ];
+            appRes["ListHoverBrush"] = brushList[ "1mask" ];
 
         }
 
         ///<summary> 自動着色モードを適用する </summary>
         private void ApplyAutoColorationStyle() {
+            var appRes = System.Windows.Application.Current.Resources;
+
+            // 結果を結合する
+            var brushList = CalculateColorGroupList();
+
+            // ウィンドウ（外枠・タイトルはプライマリ）
+            appRes["BackgroundBrush"] = brushList[ "1b" ];
+
+            // 外枠
+            appRes["BorderBrush"] = brushList[ "1d" ];
+
+            // タイトルバー
+            appRes["TitleBrush"] = brushList[ "1" ];
+            appRes["TitleContentBrush"] = brushList[ "1t" ];
+
+            // タイトルボタン
+            appRes["TitleButtonBrush"] = brushList[ "1" ];
+            appRes["TitleButtonContentBrush"] = brushList[ "1t" ];
+
+            // プレイリスト（リスト・バーはセカンダリ、強調はデコレーション）
+            appRes["PlaylistBrush"] = brushList[ "2b" ];
+            appRes["PlaylistContentBrush"] = brushList[ "2f" ];
+            appRes["PlaylistHighlightBrush"] = brushList[ "3h" ];
+
+            // 再生操作
+            appRes["PlaybackBrush"] = brushList[ "2b" ];
+            appRes["PlaybackContentBrush"] = brushList[ "2f" ];
+
+            // ステータス
+            appRes["StatusBrush"] = brushList[ "2b" ];
+            appRes["StatusContentBrush"] = brushList[ "2f" ];
+
+            // 設定
+            appRes["SettingBrush"] = brushList[ "2b" ];
+            appRes["SettingContentBrush"] = brushList[ "2f" ];
+            appRes["SettingSelectionBrush"] = brushList[ "3m" ];
+            appRes["SettingHighlightBrush"] = brushList[ "3h" ];
+
+            // 共通
+            appRes["SettingContentDisableBrush"] = brushList[ "2d" ];
+
+            // ホバーはデコレーション
+            appRes["ButtonHoverBrush"] = brushList[ "3mask" ];
+            appRes["ListHoverBrush"] = brushList[ "3mask" ];
+
         }
 
         ///<summary> 自動グラデーションモードを適用する </summary>
         private void ApplyAutoGradientStyle() {
+            var appRes = System.Windows.Application.Current.Resources;
+
+            // 結果を結合する
+            var brushList = CalculateColorGroupList();
+
+            // 自動着色と同じグループで、隣のグループの色へ上から下にグラデーションする
+            // （プライマリ→セカンダリ→デコレーション、デコレーション→セカンダリ）
+            // 文字色は読みやすさのため単色のままにする
+
+            // ウィンドウ
+            appRes["BackgroundBrush"] = CreateGradientBrush(brushList[ "1b" ], brushList[ "2b" ]);
+
+            // 外枠
+            appRes["BorderBrush"] = CreateGradientBrush(brushList[ "1d" ], brushList[ "2d" ]);
+
+            // タイトルバー
+            appRes["TitleBrush"] = CreateGradientBrush(brushList[ "1" ], brushList[ "2" ]);
+            appRes["TitleContentBrush"] = brushList[ "1t" ];
+
+            // タイトルボタン
+            appRes["TitleButtonBrush"] = CreateGradientBrush(brushList[ "1" ], brushList[ "2" ]);
+            appRes["TitleButtonContentBrush"] = brushList[ "1t" ];
+
+            // プレイリスト
+            appRes["PlaylistBrush"] = CreateGradientBrush(brushList[ "2b" ], brushList[ "3b" ]);
+            appRes["PlaylistContentBrush"] = brushList[ "2f" ];
+            appRes["PlaylistHighlightBrush"] = CreateGradientBrush(brushList[ "3h" ], brushList[ "2h" ]);
+
+            // 再生操作
+            appRes["PlaybackBrush"] = CreateGradientBrush(brushList[ "2b" ], brushList[ "3b" ]);
+            appRes["PlaybackContentBrush"] = brushList[ "2f" ];
+
+            // ステータス
+            appRes["StatusBrush"] = CreateGradientBrush(brushList[ "2b" ], brushList[ "3b" ]);
+            appRes["StatusContentBrush"] = brushList[ "2f" ];
+
+            // 設定
+            appRes["SettingBrush"] = CreateGradientBrush(brushList[ "2b" ], brushList[ "3b" ]);
+            appRes["SettingContentBrush"] = brushList[ "2f" ];
+            appRes["SettingSelectionBrush"] = CreateGradientBrush(brushList[ "3m" ], brushList[ "2m" ]);
+            appRes["SettingHighlightBrush"] = CreateGradientBrush(brushList[ "3h" ], brushList[ "2h" ]);
+
+            // 共通
+            appRes["SettingContentDisableBrush"] = brushList[ "2d" ];
+
+            // ホバー
+            appRes["ButtonHoverBrush"] = CreateGradientBrush(brushList[ "3mask" ], brushList[ "2mask" ]);
+            appRes["ListHoverBrush"] = CreateGradientBrush(brushList[ "3mask" ], brushList[ "2mask" ]);
+
         }
 
         ///<summary> マニュアルモードを適用する </summary>
         private void ApplyManualStyle() {
+            var appRes = System.Windows.Application.Current.Resources;
+
+            // 未設定の色は自動着色で計算したブラシのままにする
+            ApplyAutoColorationStyle();
+
+            // ウィンドウ
+            ApplyManualBrush(appRes, "BackgroundBrush", SETTING.BrightPrimaryColor);
+
+            // 外枠
+            ApplyManualBrush(appRes, "BorderBrush", SETTING.DarkPrimaryColor);
+
+            // タイトルバー
+            ApplyManualBrush(appRes, "TitleContentBrush", SETTING.PrimaryText);
+
+            // タイトルボタン（記号はデコレーションの文字色）
+            ApplyManualBrush(appRes, "TitleButtonBrush", SETTING.MiddlePrimaryColor);
+            ApplyManualBrush(appRes, "TitleButtonContentBrush", SETTING.DecorativeText);
+
+            // プレイリスト
+            ApplyManualBrush(appRes, "PlaylistBrush", SETTING.BrightSecondaryColor);
+            ApplyManualBrush(appRes, "PlaylistContentBrush", SETTING.SecondaryText);
+            ApplyManualBrush(appRes, "PlaylistHighlightBrush", SETTING.BrightDecorativeColor);
+
+            // 再生操作
+            ApplyManualBrush(appRes, "PlaybackBrush", SETTING.MiddleSecondaryColor);
+            ApplyManualBrush(appRes, "PlaybackContentBrush", SETTING.SecondaryText);
+
+            // ステータス
+            ApplyManualBrush(appRes, "StatusBrush", SETTING.MiddleSecondaryColor);
+            ApplyManualBrush(appRes, "StatusContentBrush", SETTING.SecondaryText);
+
+            // 設定
+            ApplyManualBrush(appRes, "SettingBrush", SETTING.BrightSecondaryColor);
+            ApplyManualBrush(appRes, "SettingContentBrush", SETTING.SecondaryText);
+            ApplyManualBrush(appRes, "SettingSelectionBrush", SETTING.MiddleDecorativeColor);
+            ApplyManualBrush(appRes, "SettingHighlightBrush", SETTING.BrightDecorativeColor);
+
+            // 共通
+            ApplyManualBrush(appRes, "SettingContentDisableBrush", SETTING.DarkSecondaryColor);
+
+            // ホバー
+            ApplyManualBrush(appRes, "ButtonHoverBrush", SETTING.DarkDecorativeColor);
+            ApplyManualBrush(appRes, "ListHoverBrush", SETTING.DarkDecorativeColor);
+
+        }
+
+        ///<summary> 文字色を背景に合わせて黒または白にする </summary>
+        private void ApplyBlackAndWhiteText() {
+            var appRes = System.Windows.Application.Current.Resources;
+
+            // タイトルバー
+            appRes["TitleContentBrush"] = CalculateBlackOrWhite(appRes["TitleBrush"], 1);
+
+            // タイトルボタン
+            appRes["TitleButtonContentBrush"] = CalculateBlackOrWhite(appRes["TitleButtonBrush"], 1);
+
+            // プレイリスト
+            appRes["PlaylistContentBrush"] = CalculateBlackOrWhite(appRes["PlaylistBrush"], 1);
+
+            // 再生操作
+            appRes["PlaybackContentBrush"] = CalculateBlackOrWhite(appRes["PlaybackBrush"], 1);
+
+            // ステータス
+            appRes["StatusContentBrush"] = CalculateBlackOrWhite(appRes["StatusBrush"], 1);
+
+            // 設定
+            appRes["SettingContentBrush"] = CalculateBlackOrWhite(appRes["SettingBrush"], 1);
+
+            // 共通（無効な文字は中間の明るさの透明度で薄くする）
+            appRes["SettingContentDisableBrush"] = CalculateBlackOrWhite(appRes["SettingBrush"], SETTING.MiddleBrightness);
+
+        }
+
+        ///<summary> 設定された色でブラシを上書きする（未設定の場合は何もしない） </summary>
+        private void ApplyManualBrush(ResourceDictionary appRes, string key, string color) {
+            if (string.IsNullOrWhiteSpace(color)) {
+                return;
+            }
+            appRes[key] = new SolidColorBrush(ConvertColor(color));
+        }
+
+        ///<summary> 背景に対して見やすい黒または白のブラシを計算する </summary>
+        ///<param name="background"> 背景のブラシ（グラデーションは各色の平均で判定） </param>
+        ///<param name="alpha"> 透明度（0～1） </param>
+        private Brush CalculateBlackOrWhite(object background, double alpha) {
+            IEnumerable<Color> colors;
+            if (background is GradientBrush gradient) {
+                colors = gradient.GradientStops.Select(stop => stop.Color);
+            } else {
+                colors = new[] { ((SolidColorBrush) background).Color };
+            }
+
+            // 暗い背景には白、明るい背景には黒
+            bool dark = colors.Average(c => c.Grayscale(AlphaCalculation.UseSource).R) < GRAY;
+            return new SolidColorBrush(ColorExtension.FromHsl(0, 0, dark ? 1 : 0, alpha));
+        }
+
+        ///<summary> 2つの単色ブラシの色で上から下へのグラデーションブラシを作成する </summary>
+        private Brush CreateGradientBrush(Brush from, Brush to) {
+            return new LinearGradientBrush(((SolidColorBrush) from).Color, ((SolidColorBrush) to).Color, 90);
+        }
+
+        ///<summary> 色の文字列を変換する </summary>
+        private Color ConvertColor(string color) {
+            return (Color) ColorConverter.ConvertFromString(color);
         }
 
 
@@ -335,10 +539,20 @@ namespace RalnoBex.Styles {
             }
         }
 
-        ///<summary> モノクロモードのブラシ一覧を計算する </summary>
-        private Dictionary<string, Brush> CalculateMonochromeColorList() {
+        ///<summary> プライマリ・セカンダリ・デコレーションの色グループのブラシ一覧を計算する </summary>
+        private Dictionary<string, Brush> CalculateColorGroupList() {
+            // キーの先頭がグループ（"1"：プライマリ、"2"：セカンダリ、"3"：デコレーション）
+            return CalculateMonochromeColorList(ConvertColor(SETTING.PrimaryColor), "1")
+                .Concat(CalculateMonochromeColorList(ConvertColor(SETTING.SecondaryColor), "2"))
+                .Concat(CalculateMonochromeColorList(ConvertColor(SETTING.DecorativeColor), "3"))
+                .ToDictionary(pair => pair.Key, pair => pair.Value);
+        }
+
+        ///<summary> モノクロモードの計算で、指定された色のブラシ一覧を計算する </summary>
+        ///<param name="hColor"> 基本の色 </param>
+        ///<param name="group"> キーの先頭に付けるグループ名 </param>
+        private Dictionary<string, Brush> CalculateMonochromeColorList( Color hColor, string group ) {
             // HSLを取得
-            var hColor = (Color) ColorConverter.ConvertFromString( (string)SETTING.PrimaryColor);
             double low = SETTING.LowBrightness;
             double mid = SETTING.MiddleBrightness;
             double high = SETTING.HighBrightness;
@@ -349,42 +563,42 @@ namespace RalnoBex.Styles {
             double l = hls.Item3;
             double a = hls.Item4;
 
-            // "1", "1m" and "1t" do not depend on the luminance mode. The remaining five keys are
-            // added by the branch below, giving eight entries.
+            // The base, "m" and "t" keys do not depend on the luminance mode. The remaining five
+            // keys are added by the branch below, giving eight entries.
             var result = new Dictionary<string, Brush>(10) {
-                    { "1", new SolidColorBrush(hColor) },
-                    { "1m", new SolidColorBrush( ColorExtension.FromHsl(h, s, l, mid) ) },
-                    { "1t", new SolidColorBrush( ColorExtension.FromHsl(h, s, l,
+                    { group, new SolidColorBrush(hColor) },
+                    { group + "m", new SolidColorBrush( ColorExtension.FromHsl(h, s, l, mid) ) },
+                    { group + "t", new SolidColorBrush( ColorExtension.FromHsl(h, s, l,
                         ( hColor.Grayscale(AlphaCalculation.UseSource).R > GRAY ? low : high) )
                     ) }
                 };
 
             if (CalculateDarkMode(SETTING.LuminanceMode, hColor) ){
 
-                // Dark mode raises the fourth component by 0.3 for "1b" and by 0.6 for "1f". Light
-                // mode lowers them by the same amounts. Both branches must add the same key set,
-                // because ApplyMonochromeStyle reads every key.
-                result.Add("1b", new SolidColorBrush(ColorExtension.FromHsl(h, s, l - 0.1, a - 0.3)));
+                // Dark mode lowers the fourth component (alpha) by 0.3 for "b" and raises it by 0.6
+                // for "f". Light mode flips both signs. Both branches must add the same key set,
+                // because the Apply*Style methods read every key.
+                result.Add(group + "b", new SolidColorBrush(ColorExtension.FromHsl(h, s, l - 0.1, a - 0.3)));
                 // Lightness is reduced by 0.1 only when it is above 0.05. At or below that it is
                 // passed through as is, e.g. l = 0.04 stays 0.04 while l = 0.5 becomes 0.4.
-                result.Add("1f", new SolidColorBrush(ColorExtension.FromHsl(h, s,(l > 0.05) ? l - 0.1 : l, a + 0.6)));
-                result.Add("1h", new SolidColorBrush(ColorExtension.FromHsl(h, s, l - 0.5, low)));
-                result.Add("1d", new SolidColorBrush(ColorExtension.FromHsl(h, s, 0, mid)));
+                result.Add(group + "f", new SolidColorBrush(ColorExtension.FromHsl(h, s,(l > 0.05) ? l - 0.1 : l, a + 0.6)));
+                result.Add(group + "h", new SolidColorBrush(ColorExtension.FromHsl(h, s, l - 0.5, low)));
+                result.Add(group + "d", new SolidColorBrush(ColorExtension.FromHsl(h, s, 0, mid)));
                 // The hover mask uses a fixed hue of 0.125 whatever colour was chosen, so only
                 // saturation and lightness follow the setting.
-                result.Add("mask", new SolidColorBrush(ColorExtension.FromHsl(0.125, s, l - 0.1, a + 0.3)));
+                result.Add(group + "mask", new SolidColorBrush(ColorExtension.FromHsl(0.125, s, l - 0.1, a + 0.3)));
 
             } else {
 
                 // Light mode mirrors the dark branch. Lightness offsets are unchanged, and the
                 // signs on the fourth component are flipped.
-                result.Add("1b", new SolidColorBrush(ColorExtension.FromHsl(h, s, l - 0.1, a + 0.3)));
-                result.Add("1f", new SolidColorBrush(ColorExtension.FromHsl(h, s, (l > 0.05) ? l - 0.1: l, a - 0.6)));
+                result.Add(group + "b", new SolidColorBrush(ColorExtension.FromHsl(h, s, l - 0.1, a + 0.3)));
+                result.Add(group + "f", new SolidColorBrush(ColorExtension.FromHsl(h, s, (l > 0.05) ? l - 0.1: l, a - 0.6)));
                 // The highlight takes HighBrightness in light mode, where the dark branch uses
                 // LowBrightness.
-                result.Add("1h", new SolidColorBrush(ColorExtension.FromHsl(h, s, l - 0.5, high)));
-                result.Add("1d", new SolidColorBrush(ColorExtension.FromHsl(h, s, 0, mid)));
-                result.Add("mask", new SolidColorBrush(ColorExtension.FromHsl(0.125, s, l - 0.1, a - 0.3)));
+                result.Add(group + "h", new SolidColorBrush(ColorExtension.FromHsl(h, s, l - 0.5, high)));
+                result.Add(group + "d", new SolidColorBrush(ColorExtension.FromHsl(h, s, 0, mid)));
+                result.Add(group + "mask", new SolidColorBrush(ColorExtension.FromHsl(0.125, s, l - 0.1, a - 0.3)));
 
             }
             return result;

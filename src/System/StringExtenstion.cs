@@ -51,6 +51,22 @@ namespace System
         }
 
         /// <summary>
+        /// The first length characters, or the whole string when it is shorter.
+        /// </summary>
+        public static string Left(this string s, int length)
+        {
+            return s.Length <= length ? s : s.Substring(0, length);
+        }
+
+        /// <summary>
+        /// The last length characters, or the whole string when it is shorter.
+        /// </summary>
+        public static string Right(this string s, int length)
+        {
+            return s.Length <= length ? s : s.Substring(s.Length - length);
+        }
+
+        /// <summary>
         /// Extension match is case-insensitive; null, empty or blank input is never a media file.
         /// </summary>
         public static bool IsMediaFile(this string s)

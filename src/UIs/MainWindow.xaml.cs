@@ -1,7 +1,5 @@
 using RalnoBex.Notifiers;
 using RalnoBex.Playlists;
-using RalnoBex.Properties;
-using RalnoBex.Resources.DataSource;
 using RalnoBex.Settings;
 using JTool;
 using JTool.Helpers;
@@ -52,6 +50,7 @@ namespace RalnoBex.UIs
             playlist.ItemsSource = PLM;
             // The window handle from the hook is needed both to publish it through the
             // memory-mapped file and to register global hotkeys. Those steps come after this line.
+            new WindowInteropHelper(this).EnsureHandle();
             HWND = Utility.AddWindowHook(this, WndProc);
             MMF = Utility.StoreWindowHandle(HWND, "RalnoBex");
             loadingWindow.Update(5, "Bind Hotkey", InitializeGlobalHotkey);
@@ -151,8 +150,8 @@ namespace RalnoBex.UIs
 
         private void InitializeNotifier()
         {
-            _ = NotifierManager.CreateNotifier(settingPanel.Setting.Notifier);
-            _ = Utility.HandleSessionSwitch(settingPanel.Setting.Notifier);
+            NotifierManager.CreateNotifier(settingPanel.Setting.Notifier);
+            Utility.HandleSessionSwitch(settingPanel.Setting.Notifier);
         }
 
         private void InitializeGlobalHotkey()
@@ -191,20 +190,20 @@ namespace RalnoBex.UIs
             var args = Environment.GetCommandLineArgs();
             if (args.Length <= 1) return;
             var path = args[1];
-            if (path.IsPlaylist()) LoadPlaylist(path);
-            else if (path.IsMediaFile()) AddMediaThenPlay(path);
+            if (System.StringExtenstion.IsPlaylist(path)) LoadPlaylist(path);
+            else if (System.StringExtenstion.IsMediaFile(path)) AddMediaThenPlay(path);
         }
 
         private nint WndProc(nint hwnd, int msg, nint wParam, nint lParam, ref bool handled)
         {
-            if (msg == NativeMethods.CopyData.WM_COPYDATA)
+            if (msg == NativeMethods.WM_COPYDATA)
             {
                 // A file path passed by another process in WM_COPYDATA is handled like a
                 // command-line argument, as a playlist or as a media file to add and play.
                 var data = NativeMethods.CopyData.FromIntPtr(lParam).ToDataString();
-                if (data.IsPlaylist())
+                if (System.StringExtenstion.IsPlaylist(data))
                     LoadPlaylist(data);
-                else if (data.IsMediaFile())
+                else if (System.StringExtenstion.IsMediaFile(data))
                     AddMediaThenPlay(data);
                 handled = true;
             }
@@ -397,7 +396,7 @@ namespace RalnoBex.UIs
             // The setting holds the offset in seconds and is stored here in milliseconds, matching
             // PLAYER.Position. Example: 0.25 s becomes 250.
             _lyricOffset = (int)(settingPanel.Setting.Lyric.Offset * 1000);
-            _ = _lyricWindow?.ApplySetting(settingPanel.Setting.Lyric);
+            _lyricWindow?.ApplySetting(settingPanel.Setting.Lyric);
         }
 
         private void SettingPanel_RequiringUpdatePlaybackSpeed(object sender, EventArgs<double> e)
@@ -606,8 +605,8 @@ namespace RalnoBex.UIs
             progressBar.Maximum = PLAYER.Length;
             mediaLength.Content = Utility.ConvertMillisecondsToHumanReadableTime(PLAYER.Length);
             // The player volume is set from the slider each time a track opens, so the volume
-            // carries over between tracks.
-            PLAYER.Volume = (float)volumeBar.Value;
+            // carries over between tracks; a muted player stays silent.
+            PLAYER.Volume = _mute ? 0 : (float)volumeBar.Value;
             PLAYER.Play();
         }
 
@@ -802,12 +801,8 @@ namespace RalnoBex.UIs
 
         private void ClearPlaylist_Click(object sender, RoutedEventArgs e)
         {
-            if (PLM.IsModified)
-                switch (MessageBox.Show(RES["PlaylistModifiedMessage"].ToString(), "RalnoBex3", MessageBoxButton.YesNoCancel, MessageBoxImage.Question))
-                {
-                    case MessageBoxResult.Cancel: return;
-                    case MessageBoxResult.Yes: SavePlaylist(); break;
-                }
+            if (PLM.IsModified && !AskSavePlaylistFirst())
+                return;
             // An empty string, like null, counts as no file for SavePlaylist_Click, so the next
             // save will ask for a new file name.
             _playlistFile = string.Empty;
@@ -887,33 +882,39 @@ namespace RalnoBex.UIs
                 UpdateStatus(nameof(LoadPlaylist), string.Format((string)RES["PlaylistLoadFailedStatus"], file), NotifierEventType.Playlist, NotifyType.Warning);
         }
 
-        private void SavePlaylist()
+        private bool SavePlaylist()
         {
             // Only reached when _playlistFile is set. SavePlaylist_Click sends an unset file to
             // SaveNewPlaylist instead.
-            if (PLM.Save(_playlistFile!))
+            if (PLM.Save(_playlistFile!, true))
+            {
                 UpdateStatus(nameof(SavePlaylist), string.Format((string)RES["PlaylistSavedStatus"], _playlistFile), NotifierEventType.Playlist, NotifyType.Success);
-            else UpdateStatus(nameof(SavePlaylist), string.Format((string)RES["PlaylistSaveFailedStatus"], _playlistFile), NotifierEventType.Playlist, NotifyType.Warning);
+                return true;
+            }
+            UpdateStatus(nameof(SavePlaylist), string.Format((string)RES["PlaylistSaveFailedStatus"], _playlistFile), NotifierEventType.Playlist, NotifyType.Warning);
+            return false;
         }
 
-        private void SaveNewPlaylist()
+        private bool SaveNewPlaylist()
         {
-            if (Utility.ShowSaveFileDialog() is not string file) return;
-            if (PLM.Save(file))
+            if (Utility.ShowSaveFileDialog() is not string file) return false;
+            if (PLM.Save(file, true))
             {
                 _playlistFile = file;
                 UpdateStatus(nameof(SaveNewPlaylist), string.Format((string)RES["PlaylistSavedStatus"], _playlistFile), NotifierEventType.Playlist, NotifyType.Success);
+                return true;
             }
-            else UpdateStatus(nameof(SaveNewPlaylist), string.Format((string)RES["PlaylistSaveFailedStatus"], _playlistFile), NotifierEventType.Playlist, NotifyType.Warning);
+            UpdateStatus(nameof(SaveNewPlaylist), string.Format((string)RES["PlaylistSaveFailedStatus"], file), NotifierEventType.Playlist, NotifyType.Warning);
+            return false;
         }
 
         private bool AskSavePlaylistFirst()
         {
-            // Yes saves to the current playlist file and then continues. No continues without
-            // saving. Cancel or closing the box aborts.
+            // Yes saves the list, asking for a file when it has none, and continues only when the
+            // save succeeded. No continues without saving. Cancel or closing the box aborts.
             switch (MessageBox.Show(RES["PlaylistModifiedMessage"].ToString(), "RalnoBex3", MessageBoxButton.YesNoCancel, MessageBoxImage.Question))
             {
-                case MessageBoxResult.Yes: SavePlaylist(); return true;
+                case MessageBoxResult.Yes: return string.IsNullOrWhiteSpace(_playlistFile) ? SaveNewPlaylist() : SavePlaylist();
                 case MessageBoxResult.No: return true;
                 default: return false;
             }
@@ -940,7 +941,7 @@ namespace RalnoBex.UIs
 
         private void Lyric_RequestReload(object sender, EventArgs e)
         {
-            if (settingPanel.Setting.Lyric.LyricMode == LyricMode.Off)
+            if (settingPanel.Setting.Lyric.LyricMode == LyricMode.Disabled)
             {
                 Popup((string)RES["LyricDisabledStatus"], NotifierEventType.Lyric, NotifyType.Information);
                 return;
@@ -952,7 +953,7 @@ namespace RalnoBex.UIs
 
         private void Lyric_RequestSave(object sender, EventArgs e)
         {
-            if (settingPanel.Setting.Lyric.LyricMode == LyricMode.Off)
+            if (settingPanel.Setting.Lyric.LyricMode == LyricMode.Disabled)
             {
                 Popup((string)RES["LyricDisabledStatus"], NotifierEventType.Lyric, NotifyType.Information);
                 return;
@@ -994,7 +995,7 @@ namespace RalnoBex.UIs
             var position = (PLAYER.Position - _lyricOffset) / 10;
             var text = LYRIC[position];
             if (LYRIC.AdjustTime(position, e.Value, TimeConflictSolution.AutoAdjust))
-                Popup(string.Format((string)RES["LyricTimestampChangedStatus"], text, e.Value / 100.0), NotifierEventType.Lyric, NotifyType.Information);
+                Popup(string.Format((string)RES["LyricTimestampChangedStatus"], text, e.Value / 1000.0), NotifierEventType.Lyric, NotifyType.Information);
             else
                 Popup(string.Format((string)RES["LyricTimestampChangeFailedStatus"], text), NotifierEventType.Lyric, NotifyType.Information);
         }
@@ -1002,7 +1003,7 @@ namespace RalnoBex.UIs
         private void TryLoadLyric()
         {
             LyricMode mode = settingPanel.Setting.Lyric.LyricMode;
-            if (mode != LyricMode.Off)
+            if (mode != LyricMode.Disabled)
             {
                 if (PLM.CurrentMedia != null)
                 {

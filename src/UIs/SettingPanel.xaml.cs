@@ -105,6 +105,7 @@ namespace RalnoBex.UIs
         {
             this.Setting = Setting.LoadFromFile(SETTING_FILE);
             if (this.Setting == null) this.Setting = new Setting();
+            ApplyOutputLog(this.Setting.General.OutputLog);
             // StyleManager must exist before ApplySettingToUI. Selecting a theme there raises
             // Themes_SelectionChanged, which is not guarded and calls ApplyStyle.
             this.StyleManager = new StyleManager(this.Setting.Style);
@@ -325,6 +326,7 @@ namespace RalnoBex.UIs
         private void DebugLog_Click(object sender, RoutedEventArgs e)
         {
             SetOutputLogSetting();
+            ApplyOutputLog(this.Setting.General.OutputLog);
         }
 
         private void SetOutputLogSetting()
@@ -337,9 +339,13 @@ namespace RalnoBex.UIs
             this.debugLog.IsChecked = this.Setting.General.OutputLog;
         }
 
+        /// <summary>
+        /// Log sends the Console output to the log file in the program folder, None sends it back
+        /// to the console.
+        /// </summary>
         private void ApplyOutputLog(bool enable)
         {
-
+            Utility.SwitchConsoleToLog(enable);
         }
 
         private void About_Click(object sender, RoutedEventArgs e)

@@ -64,6 +64,34 @@ namespace System.Windows
             w.Focus();
         }
 
+        /// <summary>
+        /// 將視窗移到指定的座標，show 為 true 時顯示並聚焦
+        /// </summary>
+        public static void MoveTo(this Window w, double x, double y, bool show)
+        {
+            w.Left = x;
+            w.Top = y;
+
+            if (show)
+            {
+                w.ShowAndFocus();
+            }
+        }
+
+        /// <summary>
+        /// 將視窗調整為指定的大小（高度在前），show 為 true 時顯示並聚焦
+        /// </summary>
+        public static void ResizeTo(this Window w, double height, double width, bool show)
+        {
+            w.Height = height;
+            w.Width = width;
+
+            if (show)
+            {
+                w.ShowAndFocus();
+            }
+        }
+
         public static void ShowAndFocus(this Window w)
         {
             w.Show();

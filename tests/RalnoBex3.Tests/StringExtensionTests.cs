@@ -1,0 +1,67 @@
+using System;
+using System.IO;
+using RalnoBex.Playlists;
+using Xunit;
+
+namespace RalnoBex3.Tests
+{
+    public class StringExtensionTests
+    {
+        private static readonly string FOLDER = Path.Combine(Path.GetTempPath(), "music");
+
+        [Fact]
+        public void SongNameDropsTheExtensionAndALeadingTrackNumber()
+        {
+            Assert.Equal("Song", global::RalnoBex.StringExtenstion.GetSongName(Path.Combine(FOLDER, "03 - Song.mp3")));
+            Assert.Equal("Song", global::RalnoBex.StringExtenstion.GetSongName("1.Song.flac"));
+            Assert.Equal("Song 2", global::RalnoBex.StringExtenstion.GetSongName("Song 2.mp3"));
+        }
+
+        [Fact]
+        public void LyricFilesSitBesideTheMediaFile()
+        {
+            var media = Path.Combine(FOLDER, "01 x.mp3");
+
+            Assert.Equal(Path.Combine(FOLDER, "01 x.lrc"), global::RalnoBex.StringExtenstion.GetLyricFilename(media));
+            Assert.Equal(Path.Combine(FOLDER, "01 x.sub.lrc"), global::System.StringExtenstion.GetSubLyricFilename(media));
+        }
+
+        [Fact]
+        public void MediaAndPlaylistChecksGoByExtensionIgnoringCase()
+        {
+            Assert.True(global::System.StringExtenstion.IsMediaFile("a.MP3"));
+            Assert.True(global::System.StringExtenstion.IsMediaFile("a.flac"));
+            Assert.False(global::System.StringExtenstion.IsMediaFile("a.txt"));
+            Assert.False(global::System.StringExtenstion.IsMediaFile(" "));
+
+            Assert.True(global::System.StringExtenstion.IsPlaylist("a.PLS"));
+            Assert.True(global::System.StringExtenstion.IsPlaylist("a.mpcpl"));
+            Assert.False(global::System.StringExtenstion.IsPlaylist("a.mp3"));
+            Assert.False(global::System.StringExtenstion.IsPlaylist(null));
+
+            // An .m3u8 file passes both checks; callers ask IsPlaylist first.
+            Assert.True(global::System.StringExtenstion.IsPlaylist("a.m3u8"));
+            Assert.True(global::System.StringExtenstion.IsMediaFile("a.m3u8"));
+        }
+
+        [Fact]
+        public void LeftAndRightCutAtMostTheWholeString()
+        {
+            Assert.Equal("C", @"C:\Users\Music".Left(1));
+            Assert.Equal("pcpl", "list.mpcpl".Right(4));
+            Assert.Equal("ab", "ab".Left(5));
+            Assert.Equal("ab", "ab".Right(4));
+        }
+
+        [Fact]
+        public void PlaylistItemsAreTitledByFileNameAndNumberedApart()
+        {
+            var first = new PlaylistItem(Path.Combine(FOLDER, "01 Song.mp3"));
+            var second = new PlaylistItem(Path.Combine(FOLDER, "01 Song.mp3"));
+
+            Assert.Equal("01 Song", first.Title);
+            Assert.NotEqual(first.ID, second.ID);
+            Assert.Throws<ArgumentNullException>(() => new PlaylistItem(" "));
+        }
+    }
+}
