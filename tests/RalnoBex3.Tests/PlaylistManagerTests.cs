@@ -198,5 +198,16 @@ namespace RalnoBex3.Tests
             Assert.Equal(-1, plm.PlaybackIndex);
             Assert.Equal(Path.Combine(_folder, "y.mp3"), plm.PreviousMedia());
         }
+
+        [Fact]
+        public void PlaylistItemsAreTitledByFileNameAndNumberedApart()
+        {
+            var first = new PlaylistItem(Path.Combine(_folder, "01 Song.mp3"));
+            var second = new PlaylistItem(Path.Combine(_folder, "01 Song.mp3"));
+
+            Assert.Equal("01 Song", first.Title);
+            Assert.NotEqual(first.ID, second.ID);
+            Assert.Throws<ArgumentNullException>(() => new PlaylistItem(" "));
+        }
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using RalnoBex.Playlists;
 using Xunit;
 
 namespace RalnoBex3.Tests
@@ -51,17 +50,6 @@ namespace RalnoBex3.Tests
             Assert.Equal("pcpl", "list.mpcpl".Right(4));
             Assert.Equal("ab", "ab".Left(5));
             Assert.Equal("ab", "ab".Right(4));
-        }
-
-        [Fact]
-        public void PlaylistItemsAreTitledByFileNameAndNumberedApart()
-        {
-            var first = new PlaylistItem(Path.Combine(FOLDER, "01 Song.mp3"));
-            var second = new PlaylistItem(Path.Combine(FOLDER, "01 Song.mp3"));
-
-            Assert.Equal("01 Song", first.Title);
-            Assert.NotEqual(first.ID, second.ID);
-            Assert.Throws<ArgumentNullException>(() => new PlaylistItem(" "));
         }
     }
 }

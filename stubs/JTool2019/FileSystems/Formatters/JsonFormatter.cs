@@ -18,17 +18,17 @@ namespace JTool.FileSystems.Formatters
         /// <summary>
         /// The type written and read.
         /// </summary>
-        public Type Type { get; }
+        private readonly Type _type;
 
         public JsonFormatter(Type type)
         {
-            Type = type;
+            _type = type;
         }
 
         public string Serialize(object value, StreamingContext context)
         {
             var writer = new StringWriter();
-            CreateSerializer(context).Serialize(writer, value, Type);
+            CreateSerializer(context).Serialize(writer, value, _type);
             return writer.ToString();
         }
 
@@ -36,7 +36,7 @@ namespace JTool.FileSystems.Formatters
         {
             using (var reader = new JsonTextReader(new StringReader(text)))
             {
-                return CreateSerializer(context).Deserialize(reader, Type);
+                return CreateSerializer(context).Deserialize(reader, _type);
             }
         }
 
