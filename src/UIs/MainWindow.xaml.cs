@@ -49,7 +49,8 @@ namespace RalnoBex.UIs
             loadingWindow.Update(4, "Apply Setting", ApplySetting);
             playlist.ItemsSource = PLM;
             // The window handle from the hook is needed both to publish it through the
-            // memory-mapped file and to register global hotkeys. Those steps come after this line.
+            // memory-mapped file and to register global hotkeys. Those steps come after this line,
+            // so the handle is created here, before the window is first shown.
             new WindowInteropHelper(this).EnsureHandle();
             HWND = Utility.AddWindowHook(this, WndProc);
             MMF = Utility.StoreWindowHandle(HWND, "RalnoBex");
