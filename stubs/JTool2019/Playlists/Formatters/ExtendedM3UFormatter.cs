@@ -17,9 +17,8 @@ namespace JTool.Media.Playlists.Formatters
 
         public IList<string> Read(string text)
         {
-            return text.Split(new[] { "\r\n", "\n", "\r" }, StringSplitOptions.None)
-                .Select(line => line.Trim())
-                .Where(line => line.Length > 0 && !line.StartsWith("#"))
+            return GeneralPlaylistFormatter.ReadLines(text)
+                .Where(line => !line.StartsWith("#"))
                 .ToList();
         }
 

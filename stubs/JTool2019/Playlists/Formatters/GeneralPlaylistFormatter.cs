@@ -15,6 +15,14 @@ namespace JTool.Media.Playlists.Formatters
 
         public IList<string> Read(string text)
         {
+            return ReadLines(text);
+        }
+
+        /// <summary>
+        /// The trimmed, non-blank lines of a text; the line-based formats read through it too.
+        /// </summary>
+        internal static List<string> ReadLines(string text)
+        {
             return text.Split(new[] { "\r\n", "\n", "\r" }, StringSplitOptions.None)
                 .Select(line => line.Trim())
                 .Where(line => line.Length > 0)

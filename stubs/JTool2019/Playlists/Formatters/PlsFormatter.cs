@@ -18,10 +18,7 @@ namespace JTool.Media.Playlists.Formatters
 
         public IList<string> Read(string text)
         {
-            var lines = text.Split(new[] { "\r\n", "\n", "\r" }, StringSplitOptions.None)
-                .Select(line => line.Trim())
-                .Where(line => line.Length > 0)
-                .ToList();
+            var lines = GeneralPlaylistFormatter.ReadLines(text);
             if (lines.Count == 0 || !lines[0].Equals("[playlist]", StringComparison.OrdinalIgnoreCase))
             {
                 throw new InvalidDataException("Missing [playlist] header.");
