@@ -508,7 +508,7 @@ namespace RalnoBex.Styles {
 
             // 暗い背景には白、明るい背景には黒
             bool dark = colors.Average(c => c.Grayscale(AlphaCalculation.UseSource).R) < GRAY;
-            return new SolidColorBrush(ColorExtension.FromHsl(0, 0, dark ? 1 : 0, alpha));
+            return new SolidColorBrush(ColorExtension.FromHsl(alpha, 0, 0, dark ? 1 : 0));
         }
 
         ///<summary> 2つの単色ブラシの色で上から下へのグラデーションブラシを作成する </summary>
@@ -557,6 +557,9 @@ namespace RalnoBex.Styles {
             double mid = SETTING.MiddleBrightness;
             double high = SETTING.HighBrightness;
 
+            // ToHsl returns alpha, hue, saturation and lightness in that order (Item1..Item4), and
+            // FromHsl takes them in the same order: h holds the alpha, s the hue, l the saturation
+            // and a the lightness.
             var hls = hColor.ToHsl();
             double h = hls.Item1;
             double s = hls.Item2;
@@ -575,23 +578,23 @@ namespace RalnoBex.Styles {
 
             if (CalculateDarkMode(SETTING.LuminanceMode, hColor) ){
 
-                // Dark mode lowers the fourth component (alpha) by 0.3 for "b" and raises it by 0.6
-                // for "f". Light mode flips both signs. Both branches must add the same key set,
-                // because the Apply*Style methods read every key.
+                // Dark mode lowers the lightness by 0.3 for "b" and raises it by 0.6 for "f". Light
+                // mode flips both signs. Both branches must add the same key set, because the
+                // Apply*Style methods read every key.
                 result.Add(group + "b", new SolidColorBrush(ColorExtension.FromHsl(h, s, l - 0.1, a - 0.3)));
-                // Lightness is reduced by 0.1 only when it is above 0.05. At or below that it is
+                // Saturation is reduced by 0.1 only when it is above 0.05. At or below that it is
                 // passed through as is, e.g. l = 0.04 stays 0.04 while l = 0.5 becomes 0.4.
                 result.Add(group + "f", new SolidColorBrush(ColorExtension.FromHsl(h, s,(l > 0.05) ? l - 0.1 : l, a + 0.6)));
                 result.Add(group + "h", new SolidColorBrush(ColorExtension.FromHsl(h, s, l - 0.5, low)));
                 result.Add(group + "d", new SolidColorBrush(ColorExtension.FromHsl(h, s, 0, mid)));
-                // The hover mask uses a fixed hue of 0.125 whatever colour was chosen, so only
-                // saturation and lightness follow the setting.
+                // The hover mask uses a fixed alpha of 0.125 whatever colour was chosen, so it stays
+                // see-through while hue, saturation and lightness follow the setting.
                 result.Add(group + "mask", new SolidColorBrush(ColorExtension.FromHsl(0.125, s, l - 0.1, a + 0.3)));
 
             } else {
 
-                // Light mode mirrors the dark branch. Lightness offsets are unchanged, and the
-                // signs on the fourth component are flipped.
+                // Light mode mirrors the dark branch. Saturation offsets are unchanged, and the
+                // signs on the lightness offsets are flipped.
                 result.Add(group + "b", new SolidColorBrush(ColorExtension.FromHsl(h, s, l - 0.1, a + 0.3)));
                 result.Add(group + "f", new SolidColorBrush(ColorExtension.FromHsl(h, s, (l > 0.05) ? l - 0.1: l, a - 0.6)));
                 // The highlight takes HighBrightness in light mode, where the dark branch uses
