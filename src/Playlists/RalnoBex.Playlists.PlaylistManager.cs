@@ -209,6 +209,7 @@ namespace RalnoBex.Playlists
                 switch (Random)
                 {
                     case RandomMode.Sequence:
+                    case RandomMode.Random:
                         if (index <= PlaybackIndex) { PlaybackIndex -= 1; }
                         break;
                     case RandomMode.Shuffle:
@@ -227,17 +228,17 @@ namespace RalnoBex.Playlists
 
         /// <summary>
         /// Returns -1 for an empty list and -2 for an empty or unknown rule. Otherwise it returns
-        /// the new position of the current item, or 0 when nothing is playing. Only the ordered
-        /// list is sorted.
+        /// the new position of the current item, or 0 when nothing is playing or in Shuffle. Only
+        /// the ordered list is sorted.
         /// </summary>
         public Int32 Sort(string rule, Boolean descending = false)
         {
             if (Count == 0) { return -1; }  // Count is 0.
             if (String.IsNullOrEmpty(rule)) { return -2; }  // Sort rule is null or empty.
 
-            // The current item is remembered by reference so its new position can be found after
-            // the sort.
-            PlaylistItem anchor = this.PlaybackIndex < 0 ? null : _playlist[this.PlaybackIndex];
+            // The current item is remembered by reference so the index can follow it after the
+            // sort. In Shuffle the index points into the shuffled list, which is not sorted.
+            PlaylistItem anchor = this.PlaybackIndex < 0 || Random == RandomMode.Shuffle ? null : _playlist[this.PlaybackIndex];
 
             switch (rule.ToLower())
             {
@@ -253,9 +254,12 @@ namespace RalnoBex.Playlists
                     return -2;  // Unknown sort rule.
             }
 
+            this.IsModified = true;
+
             if (anchor != null)
             {
-                return _playlist.IndexOf(anchor);
+                this.PlaybackIndex = _playlist.IndexOf(anchor);
+                return this.PlaybackIndex;
             }
             else
             {
@@ -362,9 +366,8 @@ namespace RalnoBex.Playlists
 
             foreach (var item in items)
             {
-                // Count is the exclusive upper bound, so an item is never inserted at the end. The
-                // first item goes to position 0.
-                _shuffle.Insert(R.Next(0, _shuffle.Count), item);
+                // The upper bound is exclusive, so Count + 1 lets an item also go to the end.
+                _shuffle.Insert(R.Next(0, _shuffle.Count + 1), item);
             }
         }
 

@@ -428,7 +428,7 @@ namespace RalnoBex.UIs
             {
                 UpdateStatus(nameof(ChangeUIToError), string.Format(RES["UnableLoadMediaStatus"].ToString()!, PLM.CurrentMedia), NotifierEventType.TrackChanged, NotifyType.Warning);
                 if (settingPanel.Setting.Playback.IgnoreBadMedia)
-                    PlayNextMedia();
+                    PlayNextMedia(true);
             }
         }
 
@@ -693,11 +693,6 @@ namespace RalnoBex.UIs
             // means nothing was sorted.
             if (sender is MenuItem mi && mi.Tag is string tag && tag?.Length == 2 && PLM.Sort(tag[0] == 'P' ? "path" : "title", tag[1] == 'D') >= 0)
             {
-                // After a successful sort, the first entry is removed and reinserted at index 0
-                // before the refresh.
-                var first = PLM.First().Path;
-                PLM.Remove(0);
-                PLM.Insert(0, first);
                 playlist.Items.Refresh();
             }
         }

@@ -96,8 +96,22 @@ namespace RalnoBex3.Tests
             Assert.Equal(names[(Array.IndexOf(names, next) + 1) % names.Length], plm.NextMedia());
         }
 
+        [Fact]
+        public void ShuffledListsDoNotAllEndOnTheFirstEntryAdded()
+        {
+            var lasts = Enumerable.Range(0, 40).Select(_ =>
+            {
+                var plm = Create("a", "b", "c", "d", "e");
+                plm.Random = RandomMode.Shuffle;
+                return plm.PreviousMedia();
+            });
+
+            Assert.Contains(lasts, last => last != "a");
+        }
+
         [Theory]
         [InlineData(RandomMode.Sequence)]
+        [InlineData(RandomMode.Random)]
         [InlineData(RandomMode.Shuffle)]
         public void InsertAndRemoveKeepThePlayingItem(RandomMode mode)
         {
@@ -130,6 +144,7 @@ namespace RalnoBex3.Tests
             plm.JumpTo(1);
             Assert.Equal(2, plm.Sort("path"));
             Assert.Equal(new[] { a3, b1, c2 }, plm.Select(i => i.Path));
+            Assert.Equal(b1, plm.PreviousMedia());
         }
 
         [Theory]
