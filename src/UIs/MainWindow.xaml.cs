@@ -301,11 +301,12 @@ namespace RalnoBex.UIs
         private void ApplyTrayIconSetting(bool minimize, bool close)
         {
             // When a tray option is on, the border helper's button is removed and the click hides
-            // the window instead. -= runs before the helper is given the button back, so repeated
-            // calls never leave both behaviours attached.
+            // the window instead. -= runs before every += and before the helper is given the button
+            // back, so repeated calls never leave both behaviours attached.
             if (minimize)
             {
                 HELPER.Minimize = null;
+                minimizeButton.Click -= MinimizeToTray_Click;
                 minimizeButton.Click += MinimizeToTray_Click;
             }
             else
@@ -316,6 +317,7 @@ namespace RalnoBex.UIs
             if (close)
             {
                 HELPER.Close = null;
+                closeButton.Click -= MinimizeToTray_Click;
                 closeButton.Click += MinimizeToTray_Click;
             }
             else

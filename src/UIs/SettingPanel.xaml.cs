@@ -400,11 +400,9 @@ namespace RalnoBex.UIs
             this.Setting.Playback.PlaybackSpeed = speed;
         }
 
-        /// <summary>
-        /// This does not move the slider. It pushes the stored speed to subscribers straight away.
-        /// </summary>
         private void GetPlaybackSpeedSetting()
         {
+            this.playbackSpeed.Value = this.Setting.Playback.PlaybackSpeed;
             OnRequiringUpdatePlaybackSpeed(new EventArgs<double>(this.Setting.Playback.PlaybackSpeed));
         }
 

@@ -68,7 +68,7 @@ namespace ToastNotifications
                 _configuration.DisplayOptions.TopMost,
                 _configuration.PositionProvider.ParentWindow);
 
-            // A toast closed by its timer or its button leaves a gap, so the rest close up.
+            // A toast closed by its timer leaves a gap, so the rest close up.
             toast.Closed += (sender, e) =>
             {
                 if (_toasts.Remove(toast))
@@ -78,12 +78,6 @@ namespace ToastNotifications
             };
 
             _toasts.Add(toast);
-            int maximum = _configuration.LifetimeSupervisor.MaximumNotificationCount.Count;
-            while (_toasts.Count > maximum)
-            {
-                Drop(_toasts[0]);
-            }
-
             Arrange();
             toast.Show();
         }

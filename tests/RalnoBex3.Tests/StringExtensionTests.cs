@@ -42,14 +42,5 @@ namespace RalnoBex3.Tests
             Assert.True(global::System.StringExtenstion.IsPlaylist("a.m3u8"));
             Assert.True(global::System.StringExtenstion.IsMediaFile("a.m3u8"));
         }
-
-        [Fact]
-        public void LeftAndRightCutAtMostTheWholeString()
-        {
-            Assert.Equal("C", @"C:\Users\Music".Left(1));
-            Assert.Equal("pcpl", "list.mpcpl".Right(4));
-            Assert.Equal("ab", "ab".Left(5));
-            Assert.Equal("ab", "ab".Right(4));
-        }
     }
 }

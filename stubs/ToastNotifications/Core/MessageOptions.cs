@@ -14,7 +14,7 @@ namespace ToastNotifications.Core
         public bool FreezeOnMouseEnter { get; set; }
 
         /// <summary>
-        /// Adds a small button that closes the toast.
+        /// Read by nothing: the only caller leaves it off, and toasts show no close button.
         /// </summary>
         public bool ShowCloseButton { get; set; }
     }

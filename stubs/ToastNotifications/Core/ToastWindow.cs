@@ -36,23 +36,6 @@ namespace ToastNotifications.Core
             Background = new SolidColorBrush(background);
 
             var panel = new DockPanel { Margin = new Thickness(12, 10, 12, 10) };
-            if (options.ShowCloseButton)
-            {
-                var closeButton = new Button
-                {
-                    Content = "\u00D7",
-                    Foreground = Brushes.White,
-                    Background = Brushes.Transparent,
-                    BorderThickness = new Thickness(0),
-                    Padding = new Thickness(4, 0, 4, 0),
-                    Margin = new Thickness(8, 0, 0, 0),
-                    VerticalAlignment = VerticalAlignment.Top,
-                    Focusable = false
-                };
-                closeButton.Click += (sender, e) => Close();
-                DockPanel.SetDock(closeButton, Dock.Right);
-                panel.Children.Add(closeButton);
-            }
             panel.Children.Add(new TextBlock
             {
                 Text = message,

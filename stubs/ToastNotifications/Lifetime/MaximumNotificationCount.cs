@@ -3,15 +3,12 @@
 namespace ToastNotifications.Lifetime
 {
     /// <summary>
-    /// How many toasts may show at once; the oldest close when a new one goes over the cap.
+    /// How many toasts may show at once. The only one the program asks for has no cap.
     /// </summary>
     public class MaximumNotificationCount
     {
-        internal int Count { get; }
-
-        private MaximumNotificationCount(int count)
+        private MaximumNotificationCount()
         {
-            Count = count;
         }
 
         /// <summary>
@@ -19,7 +16,7 @@ namespace ToastNotifications.Lifetime
         /// </summary>
         public static MaximumNotificationCount UnlimitedNotifications()
         {
-            return new MaximumNotificationCount(int.MaxValue);
+            return new MaximumNotificationCount();
         }
     }
 }
