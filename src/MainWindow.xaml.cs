@@ -886,8 +886,8 @@ namespace RalnoBex
             progressBar.Maximum = PLAYER.Length;
             mediaLength.Content = Utility.ConvertMillisecondsToHumanReadableTime(PLAYER.Length);
 
-            // The slider value is applied even while muted.
-            PLAYER.Volume = (float)volumeBar.Value;
+            // The slider value is applied unless muted.
+            PLAYER.Volume = _mute ? 0 : (float)volumeBar.Value;
             PLAYER.Play();
         }
 
@@ -1180,13 +1180,14 @@ namespace RalnoBex
                 switch (MessageBox.Show(RES["PlaylistModifiedMessage"].ToString(), "RalnoBex3", MessageBoxButton.YesNoCancel, MessageBoxImage.Question))
                 {
                     case MessageBoxResult.Yes:
-                        SavePlaylist();
+                        if (string.IsNullOrWhiteSpace(_playlistFile)) SaveNewPlaylist(); else SavePlaylist();
+                        if (PLM.IsModified) return;
                         break;
                     case MessageBoxResult.Cancel:
                         return;
                 }
             }
-            // After Yes the list is cleared even if saving fails. A No answer discards the
+            // After Yes the list is cleared only when the save succeeded. A No answer discards the
             // changes.
             _playlistFile = string.Empty;
             PLM.Clear();
@@ -1376,8 +1377,9 @@ namespace RalnoBex
             switch (MessageBox.Show(RES["PlaylistModifiedMessage"].ToString(), "RalnoBex3", MessageBoxButton.YesNoCancel, MessageBoxImage.Question))
             {
                 case MessageBoxResult.Yes:
-                    SavePlaylist();
-                    return true;
+                    // A list never saved to a file asks for a path; a failed or cancelled save aborts.
+                    if (string.IsNullOrWhiteSpace(_playlistFile)) SaveNewPlaylist(); else SavePlaylist();
+                    return !PLM.IsModified;
                 case MessageBoxResult.No:
                     // No proceeds without saving; Cancel and closing the dialog abort.
                     return true;

@@ -71,8 +71,8 @@ namespace RalnoBex
             try
             {
                 using (var mmf = MemoryMappedFile.OpenExisting("RalnoBex"))
+                using (var accessor = mmf.CreateViewAccessor())
                 {
-                    var accessor = mmf.CreateViewAccessor();
                     // The handle is stored as a 64-bit value at offset 0, matching
                     // StoreWindowHandle.
                     var handle = (IntPtr)accessor.ReadInt64(0);

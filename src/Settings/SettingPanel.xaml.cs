@@ -715,9 +715,7 @@ namespace RalnoBex.Settings
         /// </summary>
         private void GetPlaybackSpeedSetting()
         {
-            // Unlike the other getters, this one leaves the slider as it is. It only raises the
-            // event with the stored speed, so the slider keeps showing its XAML value of 1 after
-            // loading.
+            playbackSpeed.Value = Setting.Playback.PlaybackSpeed;
             OnRequiringUpdatePlaybackSpeed(new EventArgs<double>(Setting.Playback.PlaybackSpeed));
         }
 
@@ -1109,9 +1107,8 @@ namespace RalnoBex.Settings
         /// </summary>
         private void LyricFont_Click(object sender, RoutedEventArgs e)
         {
-            // The dialog starts from the stored family and size only. Stretch, style and weight
-            // are not passed in.
-            var ld = new FontDialog { Owner = this.GetParentWindow(), Font = Setting.Lyric.Font, FontSize = Setting.Lyric.FontSize };
+            // The dialog starts from the stored family, size, stretch, style and weight.
+            var ld = new FontDialog { Owner = this.GetParentWindow(), Font = Setting.Lyric.Font, FontSize = Setting.Lyric.FontSize, FontStretch = Setting.Lyric.FontStretch, FontStyle = Setting.Lyric.FontStyle, FontWeight = Setting.Lyric.FontWeight };
 
             if (!ld.ShowDialog().GetValueOrDefault())
                 return;

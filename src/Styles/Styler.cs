@@ -254,7 +254,7 @@ namespace RalnoBex.Styles {
             }
 
             // 結果を適用する
-            foreach (string key in brushRes.Keys) {
+            foreach (var key in brushRes.Keys) {
                 // Keys are copied one at a time into the application resources. Keys the theme
                 // does not define keep whatever value they already had.
                 appRes[key] = brushRes[key];

@@ -630,7 +630,10 @@ namespace RalnoBex.UIs
             {
                 Owner = this.GetParentWindow(),
                 Font = this.Setting.Lyric.Font,
-                FontSize = this.Setting.Lyric.FontSize
+                FontSize = this.Setting.Lyric.FontSize,
+                FontStretch = this.Setting.Lyric.FontStretch,
+                FontStyle = this.Setting.Lyric.FontStyle,
+                FontWeight = this.Setting.Lyric.FontWeight
             };
 
             if (!dialog.ShowDialog().GetValueOrDefault()) return;
