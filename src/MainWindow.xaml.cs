@@ -1087,7 +1087,7 @@ namespace RalnoBex
             else if (e.Data.GetData(typeof(string[])) is string[] selectedFiles)
             {
                 // File-list drags carry bare names, joined here to the folder path.
-                PLM.Insert(GetDropIndex(e), GenerateMediaPathes(fileList.Path, selectedFiles));
+                PLM.Insert(GetDropIndex(e), GenerateMediaPaths(fileList.Path, selectedFiles));
                 fileList.SelectedIndex = -1;
                 playlist.Items.Refresh();
             }
@@ -1121,7 +1121,7 @@ namespace RalnoBex
             }
             string[] selectedFiles = new string[fileList.SelectedItems.Count];
             fileList.SelectedItems.CopyTo(selectedFiles, 0);
-            PLM.Add(GenerateMediaPathes(fileList.Path, selectedFiles));
+            PLM.Add(GenerateMediaPaths(fileList.Path, selectedFiles));
             fileList.SelectedIndex = -1;
             playlist.Items.Refresh();
         }
@@ -1136,7 +1136,7 @@ namespace RalnoBex
             if (0 == fileList.SelectedItems.Count) return;
             string[] selectedFiles = new string[fileList.SelectedItems.Count];
             fileList.SelectedItems.CopyTo(selectedFiles, 0);
-            PLM.Add(GenerateMediaPathes(fileList.Path, selectedFiles));
+            PLM.Add(GenerateMediaPaths(fileList.Path, selectedFiles));
             fileList.SelectedIndex = -1;
             playlist.Items.Refresh();
         }
@@ -1151,7 +1151,7 @@ namespace RalnoBex
             if (0 >= fileList.Items.Count) return;
             string[] mediaList = new string[fileList.Items.Count];
             fileList.Items.CopyTo(mediaList, 0);
-            PLM.Add(GenerateMediaPathes(fileList.Path, mediaList));
+            PLM.Add(GenerateMediaPaths(fileList.Path, mediaList));
             playlist.Items.Refresh();
         }
 
@@ -1228,7 +1228,7 @@ namespace RalnoBex
         /// 生成媒体文件的相对路径
         /// </summary>
         /// <param name="files"></param>
-        private string[] GenerateMediaPathes(string path, IEnumerable<string> files)
+        private string[] GenerateMediaPaths(string path, IEnumerable<string> files)
         {
             // Empty or null input gives an empty array. A blank folder path returns the names
             // unchanged.

@@ -294,7 +294,7 @@ namespace RalnoBex.Playlists
             try
             {
                 // The file format is chosen from the file name's ending.
-                var p = Playlist.Load(filename, CovnertExtNameToFormatter(filename));
+                var p = Playlist.Load(filename, ConvertExtNameToFormatter(filename));
 
                 if (p != null)
                 {
@@ -325,7 +325,7 @@ namespace RalnoBex.Playlists
             try
             {
                 var p = new Playlist(_playlist.Select(i => i.Path));
-                if(Playlist.Save(filename, p, CovnertExtNameToFormatter(filename), overwrite))
+                if(Playlist.Save(filename, p, ConvertExtNameToFormatter(filename), overwrite))
                 {
                     this.IsModified = false;
                     return true;
@@ -387,7 +387,7 @@ namespace RalnoBex.Playlists
             { ".TXT", new GeneralPlaylistFormatter() }
         };
 
-        private IFormatter CovnertExtNameToFormatter(string filename)
+        private IFormatter ConvertExtNameToFormatter(string filename)
         {
             // Names shorter than four characters, and unknown endings, fall back to the plain text
             // formatter.

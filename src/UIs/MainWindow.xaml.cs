@@ -191,8 +191,8 @@ namespace RalnoBex.UIs
             var args = Environment.GetCommandLineArgs();
             if (args.Length <= 1) return;
             var path = args[1];
-            if (System.StringExtenstion.IsPlaylist(path)) LoadPlaylist(path);
-            else if (System.StringExtenstion.IsMediaFile(path)) AddMediaThenPlay(path);
+            if (System.StringExtension.IsPlaylist(path)) LoadPlaylist(path);
+            else if (System.StringExtension.IsMediaFile(path)) AddMediaThenPlay(path);
         }
 
         private nint WndProc(nint hwnd, int msg, nint wParam, nint lParam, ref bool handled)
@@ -202,9 +202,9 @@ namespace RalnoBex.UIs
                 // A file path passed by another process in WM_COPYDATA is handled like a
                 // command-line argument, as a playlist or as a media file to add and play.
                 var data = NativeMethods.CopyData.FromIntPtr(lParam).ToDataString();
-                if (System.StringExtenstion.IsPlaylist(data))
+                if (System.StringExtension.IsPlaylist(data))
                     LoadPlaylist(data);
-                else if (System.StringExtenstion.IsMediaFile(data))
+                else if (System.StringExtension.IsMediaFile(data))
                     AddMediaThenPlay(data);
                 handled = true;
             }
@@ -463,7 +463,7 @@ namespace RalnoBex.UIs
             if (wasSearch) UpdateStatus(nameof(ChangeUIToPlaying), string.Format(RES["PlayingStatus"].ToString()!, PLAYER.Path));
             else
             {
-                var title = StringExtenstion.GetSongName(PLAYER.Path);
+                var title = StringExtension.GetSongName(PLAYER.Path);
                 icon.ToolTipText = title;
                 this.title.Text = Title = title + " § RalnoBex3";
                 UpdateStatus(nameof(ChangeUIToPlaying), string.Format(RES["PlayingStatus"].ToString()!, PLAYER.Path), NotifierEventType.Playback);
@@ -738,7 +738,7 @@ namespace RalnoBex.UIs
             }
             else if (e.Data.GetData(typeof(string[])) is string[] file)
             {
-                PLM.Insert(GetDropIndex(e), GenerateMediaPathes(fileList.Path, file));
+                PLM.Insert(GetDropIndex(e), GenerateMediaPaths(fileList.Path, file));
                 fileList.SelectedIndex = -1;
                 playlist.Items.Refresh();
             }
@@ -761,7 +761,7 @@ namespace RalnoBex.UIs
             if (fileList.SelectedItems.Count == 0) return;
             string[] items = new string[fileList.SelectedItems.Count];
             fileList.SelectedItems.CopyTo(items, 0);
-            PLM.Add(GenerateMediaPathes(fileList.Path, items));
+            PLM.Add(GenerateMediaPaths(fileList.Path, items));
             fileList.SelectedIndex = -1;
             playlist.Items.Refresh();
         }
@@ -771,7 +771,7 @@ namespace RalnoBex.UIs
             if (fileList.SelectedItems.Count == 0) return;
             string[] items = new string[fileList.SelectedItems.Count];
             fileList.SelectedItems.CopyTo(items, 0);
-            PLM.Add(GenerateMediaPathes(fileList.Path, items));
+            PLM.Add(GenerateMediaPaths(fileList.Path, items));
             fileList.SelectedIndex = -1;
             playlist.Items.Refresh();
         }
@@ -781,7 +781,7 @@ namespace RalnoBex.UIs
             if (fileList.Items.Count <= 0) return;
             string[] items = new string[fileList.Items.Count];
             fileList.Items.CopyTo(items, 0);
-            PLM.Add(GenerateMediaPathes(fileList.Path, items));
+            PLM.Add(GenerateMediaPaths(fileList.Path, items));
             // Every entry in the file list is added, not only the selection, so the selection is
             // left as it is.
             playlist.Items.Refresh();
@@ -815,7 +815,7 @@ namespace RalnoBex.UIs
         /// When no directory is given, the names are returned unchanged, and an empty or null input
         /// gives an empty array.
         /// </summary>
-        private string[] GenerateMediaPathes(string? path, IEnumerable<string> files)
+        private string[] GenerateMediaPaths(string? path, IEnumerable<string> files)
         {
             if (files == null || files.Count() == 0)
                 return [];

@@ -4,7 +4,7 @@ using System.Text.RegularExpressions;
 
 namespace RalnoBex
 {
-    static class StringExtenstion
+    static class StringExtension
     {
         /// <summary>
         /// Strips an optional leading run of digits, then at most one space, one of " ._-", and one

@@ -7,7 +7,7 @@ namespace System
     /// Path helpers and file-type checks shared across the player, written as string extensions in
     /// the System namespace so they are visible without an extra using.
     /// </summary>
-    internal static class StringExtenstion
+    internal static class StringExtension
     {
         /// <summary>
         /// Strips a leading track number and one optional separator, e.g. "01 - Song" becomes "-
