@@ -549,59 +549,58 @@ namespace RalnoBex.Styles {
         }
 
         ///<summary> モノクロモードの計算で、指定された色のブラシ一覧を計算する </summary>
-        ///<param name="hColor"> 基本の色 </param>
+        ///<param name="baseColor"> 基本の色 </param>
         ///<param name="group"> キーの先頭に付けるグループ名 </param>
-        private Dictionary<string, Brush> CalculateMonochromeColorList( Color hColor, string group ) {
+        private Dictionary<string, Brush> CalculateMonochromeColorList( Color baseColor, string group ) {
             // HSLを取得
             double low = SETTING.LowBrightness;
             double mid = SETTING.MiddleBrightness;
             double high = SETTING.HighBrightness;
 
-            // ToHsl returns alpha, hue, saturation and lightness in that order (Item1..Item4), and
-            // FromHsl takes them in the same order: h holds the alpha, s the hue, l the saturation
-            // and a the lightness.
-            var hls = hColor.ToHsl();
-            double h = hls.Item1;
-            double s = hls.Item2;
-            double l = hls.Item3;
-            double a = hls.Item4;
+            // ToHsl returns alpha, hue, saturation and lightness (Item1..Item4), the order FromHsl
+            // takes.
+            var ahsl = baseColor.ToHsl();
+            double alpha = ahsl.Item1;
+            double hue = ahsl.Item2;
+            double saturation = ahsl.Item3;
+            double lightness = ahsl.Item4;
 
             // The base, "m" and "t" keys do not depend on the luminance mode. The remaining five
             // keys are added by the branch below, giving eight entries.
             var result = new Dictionary<string, Brush>(10) {
-                    { group, new SolidColorBrush(hColor) },
-                    { group + "m", new SolidColorBrush( ColorExtension.FromHsl(h, s, l, mid) ) },
-                    { group + "t", new SolidColorBrush( ColorExtension.FromHsl(h, s, l,
-                        ( hColor.Grayscale(AlphaCalculation.UseSource).R > GRAY ? low : high) )
+                    { group, new SolidColorBrush(baseColor) },
+                    { group + "m", new SolidColorBrush( ColorExtension.FromHsl(alpha, hue, saturation, mid) ) },
+                    { group + "t", new SolidColorBrush( ColorExtension.FromHsl(alpha, hue, saturation,
+                        ( baseColor.Grayscale(AlphaCalculation.UseSource).R > GRAY ? low : high) )
                     ) }
                 };
 
-            if (CalculateDarkMode(SETTING.LuminanceMode, hColor) ){
+            if (CalculateDarkMode(SETTING.LuminanceMode, baseColor) ){
 
                 // Dark mode lowers the lightness by 0.3 for "b" and raises it by 0.6 for "f". Light
                 // mode flips both signs. Both branches must add the same key set, because the
                 // Apply*Style methods read every key.
-                result.Add(group + "b", new SolidColorBrush(ColorExtension.FromHsl(h, s, l - 0.1, a - 0.3)));
+                result.Add(group + "b", new SolidColorBrush(ColorExtension.FromHsl(alpha, hue, saturation - 0.1, lightness - 0.3)));
                 // Saturation is reduced by 0.1 only when it is above 0.05. At or below that it is
-                // passed through as is, e.g. l = 0.04 stays 0.04 while l = 0.5 becomes 0.4.
-                result.Add(group + "f", new SolidColorBrush(ColorExtension.FromHsl(h, s,(l > 0.05) ? l - 0.1 : l, a + 0.6)));
-                result.Add(group + "h", new SolidColorBrush(ColorExtension.FromHsl(h, s, l - 0.5, low)));
-                result.Add(group + "d", new SolidColorBrush(ColorExtension.FromHsl(h, s, 0, mid)));
+                // passed through as is, e.g. 0.04 stays 0.04 while 0.5 becomes 0.4.
+                result.Add(group + "f", new SolidColorBrush(ColorExtension.FromHsl(alpha, hue,(saturation > 0.05) ? saturation - 0.1 : saturation, lightness + 0.6)));
+                result.Add(group + "h", new SolidColorBrush(ColorExtension.FromHsl(alpha, hue, saturation - 0.5, low)));
+                result.Add(group + "d", new SolidColorBrush(ColorExtension.FromHsl(alpha, hue, 0, mid)));
                 // The hover mask uses a fixed alpha of 0.125 whatever colour was chosen, so it stays
                 // see-through while hue, saturation and lightness follow the setting.
-                result.Add(group + "mask", new SolidColorBrush(ColorExtension.FromHsl(0.125, s, l - 0.1, a + 0.3)));
+                result.Add(group + "mask", new SolidColorBrush(ColorExtension.FromHsl(0.125, hue, saturation - 0.1, lightness + 0.3)));
 
             } else {
 
                 // Light mode mirrors the dark branch. Saturation offsets are unchanged, and the
                 // signs on the lightness offsets are flipped.
-                result.Add(group + "b", new SolidColorBrush(ColorExtension.FromHsl(h, s, l - 0.1, a + 0.3)));
-                result.Add(group + "f", new SolidColorBrush(ColorExtension.FromHsl(h, s, (l > 0.05) ? l - 0.1: l, a - 0.6)));
+                result.Add(group + "b", new SolidColorBrush(ColorExtension.FromHsl(alpha, hue, saturation - 0.1, lightness + 0.3)));
+                result.Add(group + "f", new SolidColorBrush(ColorExtension.FromHsl(alpha, hue, (saturation > 0.05) ? saturation - 0.1: saturation, lightness - 0.6)));
                 // The highlight takes HighBrightness in light mode, where the dark branch uses
                 // LowBrightness.
-                result.Add(group + "h", new SolidColorBrush(ColorExtension.FromHsl(h, s, l - 0.5, high)));
-                result.Add(group + "d", new SolidColorBrush(ColorExtension.FromHsl(h, s, 0, mid)));
-                result.Add(group + "mask", new SolidColorBrush(ColorExtension.FromHsl(0.125, s, l - 0.1, a - 0.3)));
+                result.Add(group + "h", new SolidColorBrush(ColorExtension.FromHsl(alpha, hue, saturation - 0.5, high)));
+                result.Add(group + "d", new SolidColorBrush(ColorExtension.FromHsl(alpha, hue, 0, mid)));
+                result.Add(group + "mask", new SolidColorBrush(ColorExtension.FromHsl(0.125, hue, saturation - 0.1, lightness - 0.3)));
 
             }
             return result;
