@@ -105,11 +105,9 @@ namespace RalnoBex.Settings
             {
                 // The prefix is stripped from each match, so "Theme.Dark" is listed as "Dark". The
                 // same stripped name is what gets stored in the settings.
-                var len = key.Length;
-
                 // Sorting happens before Distinct, so a name found both as a resource and as a
                 // file is listed only once, at its sorted position.
-                return keys.Where(k => k.StartsWith(key)).OrderBy(k => k).Select(k => k.Substring(len)).Distinct();
+                return keys.Where(k => k.StartsWith(key)).OrderBy(k => k).Select(k => k.Substring(key.Length)).Distinct();
             }
         }
 
@@ -1570,11 +1568,11 @@ namespace RalnoBex.Settings
             }
 
             // プライマリカラー：テーマ以外で表示
-            primaryColor.Visibility = sty == default(StyleType) ? Visibility.Collapsed : Visibility.Visible;
+            primaryColor.Visibility = sty == StyleType.Theme ? Visibility.Collapsed : Visibility.Visible;
             (primaryColor.Background as SolidColorBrush).Color = (Color)ColorConverter.ConvertFromString(Setting.Style.PrimaryColor);
 
             // セカンダリーカラー：単色・テーマ以外で表示
-            secondaryColor.Visibility = decorativeColor.Visibility = sty == default(StyleType) || sty == StyleType.Monochrome ? Visibility.Collapsed : Visibility.Visible;
+            secondaryColor.Visibility = decorativeColor.Visibility = sty == StyleType.Theme || sty == StyleType.Monochrome ? Visibility.Collapsed : Visibility.Visible;
             (secondaryColor.Background as SolidColorBrush).Color = (Color)ColorConverter.ConvertFromString(Setting.Style.SecondaryColor);
 
             // デコレイションカラー：単色・テーマ以外で表示
@@ -1590,16 +1588,15 @@ namespace RalnoBex.Settings
             }
 
             // 明るさ・黒白表示：テーマ以外で表示
-            v = sty == default(StyleType) ? Visibility.Collapsed : Visibility.Visible;
-            // The brightness and black-and-white controls are hidden only in the mode equal to
-            // default(StyleType).
+            v = sty == StyleType.Theme ? Visibility.Collapsed : Visibility.Visible;
+            // The brightness and black-and-white controls are hidden only in Theme mode.
             foreach (var b in DARK_LIGHT_MODE)
             {
                 b.Visibility = v;
             }
 
             // テーマ：テーマのみ表示
-            themes.Visibility = sty == default(StyleType) ? Visibility.Visible : Visibility.Collapsed;
+            themes.Visibility = sty == StyleType.Theme ? Visibility.Visible : Visibility.Collapsed;
         }
 
         /// <summary>
