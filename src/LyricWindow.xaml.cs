@@ -274,16 +274,12 @@ namespace RalnoBex
 
         private void Offset_Click(object sender, RoutedEventArgs e)
         {
-            var value = this.OFFSET[sender];
-
-            OnRequestOffset(value);
+            OnRequestOffset(this.OFFSET[sender]);
         }
 
         private void Adjust_Click(object sender, RoutedEventArgs e)
         {
-            var value = this.ADJUST[sender];
-
-            OnRequestAdjust(value);
+            OnRequestAdjust(this.ADJUST[sender]);
         }
 
         private void Previous_Click(object sender, RoutedEventArgs e)

@@ -16,13 +16,13 @@ namespace RalnoBex.Debugs
 			}
 		}
 
-		private InputBox(string p, string t, string r)
+		private InputBox(string promptText, string title, string placeholder)
 		{
 			InitializeComponent();
-			prompt.Text = p;
+			prompt.Text = promptText;
 			// An empty title falls back to the assembly name.
-			Title = (t.Length > 0) ? t : APP_NAME;
-			value.Text = r;
+			Title = (title.Length > 0) ? title : APP_NAME;
+			value.Text = placeholder;
 
 			// Focus and select the placeholder so typing replaces it.
 			value.Focus();

@@ -826,7 +826,7 @@ namespace RalnoBex.Settings
         /// <summary>
         /// ラジオボタン：再生モードを保存しない
         /// </summary>
-        private void RememberNoNone_Click(object sender, RoutedEventArgs e)
+        private void RememberNoneMode_Click(object sender, RoutedEventArgs e)
         {
             SetRememberPlayModeSetting(false, false);
         }
@@ -864,7 +864,7 @@ namespace RalnoBex.Settings
                 }
                 else
                 {
-                    rememberNoNone.IsChecked = true;
+                    rememberNoneMode.IsChecked = true;
                 }
             }
         }

@@ -201,8 +201,7 @@ namespace RalnoBex.UIs
 
     public void ChangeVisibility(bool visible) {
       // Hidden keeps the layout space, so the lyric rows don't shift when the menu hides.
-      System.Windows.Visibility x = visible ? System.Windows.Visibility.Visible : System.Windows.Visibility.Hidden;
-      toolbar.Visibility = player.Visibility = border.Visibility = x;
+      toolbar.Visibility = player.Visibility = border.Visibility = visible ? System.Windows.Visibility.Visible : System.Windows.Visibility.Hidden;
     }
 
     private void Test_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e) {

@@ -718,8 +718,8 @@ namespace RalnoBex.UIs
             // array.
             if (e.Data.GetDataPresent(DataFormats.FileDrop))
             {
-                var file = (string[])e.Data.GetData(DataFormats.FileDrop);
-                PLM.Insert(GetDropIndex(e), Utility.FilterSupportedFiles(file, settingPanel.Setting.Playback.MediaTypeFilter));
+                var files = (string[])e.Data.GetData(DataFormats.FileDrop);
+                PLM.Insert(GetDropIndex(e), Utility.FilterSupportedFiles(files, settingPanel.Setting.Playback.MediaTypeFilter));
                 playlist.Items.Refresh();
             }
             else if (e.Data.GetData(typeof(PlaylistItem)) is PlaylistItem item)
@@ -736,9 +736,9 @@ namespace RalnoBex.UIs
                     playlist.Items.Refresh();
                 }
             }
-            else if (e.Data.GetData(typeof(string[])) is string[] file)
+            else if (e.Data.GetData(typeof(string[])) is string[] files)
             {
-                PLM.Insert(GetDropIndex(e), GenerateMediaPaths(fileList.Path, file));
+                PLM.Insert(GetDropIndex(e), GenerateMediaPaths(fileList.Path, files));
                 fileList.SelectedIndex = -1;
                 playlist.Items.Refresh();
             }

@@ -446,7 +446,7 @@ namespace RalnoBex.UIs
         private void RememberBothMode_Click(object sender, RoutedEventArgs e) { SetRememberPlayModeSetting(true, true); }
         private void RememberLoopMode_Click(object sender, RoutedEventArgs e) { SetRememberPlayModeSetting(true, false); }
         private void RememberRandomMode_Click(object sender, RoutedEventArgs e) { SetRememberPlayModeSetting(false, true); }
-        private void RememberNoNone_Click(object sender, RoutedEventArgs e) { SetRememberPlayModeSetting(false, false); }
+        private void RememberNoneMode_Click(object sender, RoutedEventArgs e) { SetRememberPlayModeSetting(false, false); }
 
         private void SetRememberPlayModeSetting(bool loop, bool random)
         {
@@ -461,7 +461,7 @@ namespace RalnoBex.UIs
                 else this.rememberLoopMode.IsChecked = true;
             else
                 if (this.Setting.Playback.RememberRandomMode) this.rememberRandomMode.IsChecked = true;
-            else this.rememberNoNone.IsChecked = true;
+            else this.rememberNoneMode.IsChecked = true;
         }
 
         /// <summary>
@@ -582,16 +582,16 @@ namespace RalnoBex.UIs
             if (!(b.Background is SolidColorBrush brush)) return;
 
             // Owning the dialog by the parent window keeps it above the player while it is modal.
-            var dlog = new ColorPickerDialog()
+            var dialog = new ColorPickerDialog()
             {
                 Owner = this.GetParentWindow(),
                 Color = brush.Color
             };
 
             // Cancelling the dialog leaves both the button and the setting unchanged.
-            if (!dlog.ShowDialog().GetValueOrDefault()) return;
-            b.Background = new SolidColorBrush(dlog.Color);
-            SetLyricColorSetting(b.Name, dlog.Color);
+            if (!dialog.ShowDialog().GetValueOrDefault()) return;
+            b.Background = new SolidColorBrush(dialog.Color);
+            SetLyricColorSetting(b.Name, dialog.Color);
             OnRequiringUpdateLyricSetting();
         }
 
@@ -1041,15 +1041,15 @@ namespace RalnoBex.UIs
             if (!(sender is Button b)) return;
             if (!(b.Background is SolidColorBrush brush)) return;
 
-            var dlog = new ColorPickerDialog()
+            var dialog = new ColorPickerDialog()
             {
                 Owner = this.GetParentWindow(),
                 Color = brush.Color
             };
 
-            if (!dlog.ShowDialog().GetValueOrDefault()) return;
-            b.Background = new SolidColorBrush(dlog.Color);
-            SetColorSetting(b.Name, dlog.Color);
+            if (!dialog.ShowDialog().GetValueOrDefault()) return;
+            b.Background = new SolidColorBrush(dialog.Color);
+            SetColorSetting(b.Name, dialog.Color);
             ApplyStyle();
         }
 
