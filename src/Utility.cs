@@ -39,7 +39,7 @@ namespace RalnoBex
         private const string SAVE_FILTER = "Advanced stream redirector|*.asx" +
                                            "|Extended M3U|*.m3u" +
                                            "|Media Player Classic Playlist|*.mpcpl" +
-                                           "|museArc Playlist|*.pls" +
+                                           "|Winamp Playlist|*.pls" +
                                            "|Windows Media Player Playlist|*.wpl" +
                                            "|XML Shareable Playlist|*.xspf" +
                                            "|General Playlist|*.txt";
@@ -48,7 +48,7 @@ namespace RalnoBex
                                            "|Advanced stream redirector|*.asx" +
                                            "|Extended M3U|*.m3u" +
                                            "|Media Player Classic Playlist|*.mpcpl" +
-                                           "|museArc Playlist|*.pls" +
+                                           "|Winamp Playlist|*.pls" +
                                            "|Windows Media Player Playlist|*.wpl" +
                                            "|XML Shareable Playlist|*.xspf" +
                                            "|General Playlist|*.txt";
